@@ -100,6 +100,11 @@ namespace lorrevia.com.UCS.Watch
         private int m_MaximumRuntimeSeconds;
 
         /// <summary>
+        /// 正常終了の戻り値
+        /// </summary>
+        public const int ReturnCodeZero = 0;
+
+        /// <summary>
         /// A task row has exactly this many fields; the setter rejects any other count.
         /// </summary>
         private const int c_BSTRXItemCount = 8; // Ver.1.2.0

@@ -3,7 +3,6 @@ using Microsoft.VisualBasic;
 
 using lorrevia.com.Bridge.Common;
 using lorrevia.com.UCS.Common;
-using lorrevia.com.UCS.Errors;
 
 namespace lorrevia.com.UCS.Watch
 {

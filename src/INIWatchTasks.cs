@@ -2,7 +2,6 @@ using System.Collections.Generic;
 
 using lorrevia.com.Bridge.Common;
 using lorrevia.com.UCS.Common;
-using lorrevia.com.UCS.Errors;
 
 namespace lorrevia.com.UCS.Watch
 {

@@ -1,6 +1,5 @@
 using lorrevia.com.Bridge.Common;
 using lorrevia.com.UCS.Common;
-using lorrevia.com.UCS.Errors;
 
 namespace lorrevia.com.UCS.Watch
 {

@@ -1,6 +1,5 @@
 using lorrevia.com.Bridge.Common;
 using lorrevia.com.UCS.Common;
-using lorrevia.com.UCS.Errors;
 using lorrevia.com.UCS.Monitor;
 using lorrevia.com.UCS.Central;
 

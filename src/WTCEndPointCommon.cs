@@ -1,13 +1,7 @@
 using System;
 using System.Data.SqlClient;
 using lorrevia.com.Bridge.Common;
-using lorrevia.com.Bridge.Common.BridgeResource;
-using lorrevia.com.Bridge.Common.BridgeResource.StringResource;
-using lorrevia.com.Bridge.Common.BridgeResource.ErrorCondition;
 using lorrevia.com.UCS.Common;
-using lorrevia.com.UCS.Common.INIAddin;
-using lorrevia.com.UCS.ErrorCondition;
-using lorrevia.com.UCS.Common.Resource.ErrorCondition;
 using lorrevia.com.UCS.NTService;
 
 namespace lorrevia.com.UCS.Watch

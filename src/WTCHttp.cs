@@ -394,7 +394,7 @@ namespace lorrevia.com.UCS.Watch
                 }
                 // ForNotPRINEZO must resolve to a non-private address and ForPRINEZO to a
                 // private one; any other type skips the address check.
-                if (inEndpointAddress.CheckFQDNType == CheckFQDNTypeCode.ForNotPRINEZO)
+                if (inEndpointAddress.CheckFQDNType == CheckMethod.CheckFQDNTypeCode.ForNotPRINEZO)
                 {
                     if (IPEnvironments.CheckPrivateIP(dNSRecoveryURL.IPAddress))
                     {
@@ -405,7 +405,7 @@ namespace lorrevia.com.UCS.Watch
                         return null;
                     }
                 }
-                else if (inEndpointAddress.CheckFQDNType == CheckFQDNTypeCode.ForPRINEZO)
+                else if (inEndpointAddress.CheckFQDNType == CheckMethod.CheckFQDNTypeCode.ForPRINEZO)
                 {
                     if (IPEnvironments.CheckPrivateIP(dNSRecoveryURL.IPAddress) == false)
                     {

@@ -200,7 +200,7 @@ namespace lorrevia.com.UCS.Watch
 					continue;
 				}
 
-				InstanceMonitor _InstanceMonitor = new InstanceMonitor(c_MyTaskCD, _WatchCounterInfo.CategoryName, _WatchCounterInfo.InstanceName, _WatchCounterInfo.CounterName);
+				InstanceMonitor _InstanceMonitor = new InstanceMonitor(c_MyTaskCD, _WatchCounterInfo.CategoryName, _WatchCounterInfo.InstanceName, new string[] { _WatchCounterInfo.CounterName });
 				// Monitor_WriteInstance casts Option back to WatchCounterInfo, so every monitor
 				// added here must carry one.
 				_InstanceMonitor.Option = _WatchCounterInfo;
@@ -227,6 +227,14 @@ namespace lorrevia.com.UCS.Watch
 		/// </summary>
 		protected override void RefreshInstanceMonitor()
 		{
+		}
+
+		/// <summary>
+		/// 監視対象のInstanceMonitorを取得します。
+		/// </summary>
+		protected override InstanceMonitor[] Monitor_GetInstances()
+		{
+			return this.InstanceMonitorList.ToArray();
 		}
 
 		/// <summary>

@@ -225,7 +225,7 @@ namespace lorrevia.com.UCS.Watch
 			#region stop...
 			// A process named "system", compared case-insensitively, is reported as a failure and
 			// no count is taken.
-			if(_Process.InstanceName.ToLower() == "system")
+			if(_Process.INIProcessName.ProcessName.ToLower() == "system")
 			{
 				outErrorMessage = "Process is OS Kernel : " + _Process.InstanceName;
 				return false;

@@ -6,7 +6,6 @@ using System.Net;
 using lorrevia.com.UCS.Common;
 using lorrevia.com.UCS.Monitor;
 using lorrevia.com.Bridge.Common;
-using lorrevia.com.Bridge.Common.BridgeResource;
 using lorrevia.com.UCS.NTService;
 
 namespace lorrevia.com.UCS.Watch

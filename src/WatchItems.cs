@@ -4,7 +4,6 @@ using Microsoft.VisualBasic;
 
 using lorrevia.com.Bridge.Common;
 using lorrevia.com.UCS.Common;
-using lorrevia.com.UCS.Errors;
 using lorrevia.com.UCS.Monitor;
 
 namespace lorrevia.com.UCS.Watch

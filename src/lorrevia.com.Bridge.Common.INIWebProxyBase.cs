@@ -1,0 +1,99 @@
+namespace lorrevia.com.Bridge.Common
+{
+    /// <summary>
+    /// INIファイルに保存するプロキシ設定（キー名はプロパティ名）
+    /// </summary>
+    public class INIWebProxyBase
+    {
+        private INIFile m_INIFile;
+        private string m_SystemCD;
+
+        /// <summary>
+        /// 読み込み時にINIファイルがあったか
+        /// </summary>
+        public bool ExitsINIFile { get; private set; }
+
+        /// <summary>
+        /// プロキシを使うか
+        /// </summary>
+        public bool UseProxyServer { get; set; }
+
+        /// <summary>
+        /// 指定のプロキシを使うか
+        /// </summary>
+        public bool UseProxyServerSettings { get; set; }
+
+        /// <summary>
+        /// プロキシのホスト
+        /// </summary>
+        public string ProxyServerFQDN { get; set; }
+
+        /// <summary>
+        /// プロキシのポート
+        /// </summary>
+        public int ProxyServerPort { get; set; }
+
+        /// <summary>
+        /// 既定の資格情報で認証するか
+        /// </summary>
+        public bool UseProxyDefaultCredential { get; set; }
+
+        /// <summary>
+        /// ユーザー・パスワード・ドメインで認証するか
+        /// </summary>
+        public bool UseProxyClearTextCredential { get; set; }
+
+        /// <summary>
+        /// プロキシのユーザー
+        /// </summary>
+        public string ProxyServerUserCD { get; set; }
+
+        /// <summary>
+        /// プロキシのパスワード
+        /// </summary>
+        public string ProxyServerUserPassword { get; set; }
+
+        /// <summary>
+        /// プロキシのユーザーのドメイン
+        /// </summary>
+        public string ProxyServerUserDomain { get; set; }
+
+        /// <summary>
+        /// INIファイルから読み込みます。
+        /// </summary>
+        /// <param name="inSystemCD">保存時のシステム識別コード</param>
+        /// <param name="inFileName">INIファイル名</param>
+        public INIWebProxyBase(string inSystemCD, string inFileName)
+        {
+            m_SystemCD = inSystemCD;
+            m_INIFile = new INIFile(new BRGEnvironments().INIFileFolderPath, inFileName, false);
+            ExitsINIFile = m_INIFile.INIAttribute.Exists;
+            UseProxyServer = m_INIFile["UseProxyServer"].GetBoolSingleValue(false);
+            UseProxyServerSettings = m_INIFile["UseProxyServerSettings"].GetBoolSingleValue(false);
+            ProxyServerFQDN = m_INIFile["ProxyServerFQDN"].GetStringSingleValue(string.Empty);
+            ProxyServerPort = m_INIFile["ProxyServerPort"].GetIntSingleValue(8080);
+            UseProxyDefaultCredential = m_INIFile["UseProxyDefaultCredential"].GetBoolSingleValue(false);
+            UseProxyClearTextCredential = m_INIFile["UseProxyClearTextCredential"].GetBoolSingleValue(false);
+            ProxyServerUserCD = m_INIFile["ProxyServerUserCD"].GetStringSingleValue(string.Empty);
+            ProxyServerUserPassword = m_INIFile["ProxyServerUserPassword"].GetStringSingleValue(string.Empty);
+            ProxyServerUserDomain = m_INIFile["ProxyServerUserDomain"].GetStringSingleValue(string.Empty);
+        }
+
+        /// <summary>
+        /// INIファイルに保存します。
+        /// </summary>
+        public void Save()
+        {
+            m_INIFile["UseProxyServer"].SetBoolSingleValue(UseProxyServer);
+            m_INIFile["UseProxyServerSettings"].SetBoolSingleValue(UseProxyServerSettings);
+            m_INIFile["ProxyServerFQDN"].SetStringSingleValue(ProxyServerFQDN);
+            m_INIFile["ProxyServerPort"].SetIntSingleValue(ProxyServerPort);
+            m_INIFile["UseProxyDefaultCredential"].SetBoolSingleValue(UseProxyDefaultCredential);
+            m_INIFile["UseProxyClearTextCredential"].SetBoolSingleValue(UseProxyClearTextCredential);
+            m_INIFile["ProxyServerUserCD"].SetStringSingleValue(ProxyServerUserCD);
+            m_INIFile["ProxyServerUserPassword"].SetStringSingleValue(ProxyServerUserPassword);
+            m_INIFile["ProxyServerUserDomain"].SetStringSingleValue(ProxyServerUserDomain);
+            m_INIFile.Save(m_SystemCD);
+        }
+    }
+}
