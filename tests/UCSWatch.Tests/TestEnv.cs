@@ -4,9 +4,6 @@ using System.IO;
 using System.Linq;
 using lorrevia.com.UCS.NTService;
 using lorrevia.com.UCS.Watch;
-using Xunit;
-
-[assembly: CollectionBehavior(DisableTestParallelization = true)]
 
 namespace UCSWatch.Tests
 {
@@ -41,8 +38,12 @@ namespace UCSWatch.Tests
             File.Delete(INIPath(inFileName));
         }
 
+        /// <summary>
+        /// The service settings with exceptions of a watch logged, not thrown.
+        /// </summary>
         public static INIWatchSRV SRV()
         {
+            WriteINI("UCSWatchSRV.ini", "[IgnoreWatchException]", "True");
             return new INIWatchSRV();
         }
 
