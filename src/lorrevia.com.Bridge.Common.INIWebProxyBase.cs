@@ -3,7 +3,7 @@ namespace lorrevia.com.Bridge.Common
     /// <summary>
     /// INIファイルに保存するプロキシ設定（キー名はプロパティ名）
     /// </summary>
-    public class INIWebProxyBase
+    public class INIWebProxyBase : WebProxyInfoBase
     {
         private INIFile m_INIFile;
         private string m_SystemCD;
@@ -12,51 +12,6 @@ namespace lorrevia.com.Bridge.Common
         /// 読み込み時にINIファイルがあったか
         /// </summary>
         public bool ExitsINIFile { get; private set; }
-
-        /// <summary>
-        /// プロキシを使うか
-        /// </summary>
-        public bool UseProxyServer { get; set; }
-
-        /// <summary>
-        /// 指定のプロキシを使うか
-        /// </summary>
-        public bool UseProxyServerSettings { get; set; }
-
-        /// <summary>
-        /// プロキシのホスト
-        /// </summary>
-        public string ProxyServerFQDN { get; set; }
-
-        /// <summary>
-        /// プロキシのポート
-        /// </summary>
-        public int ProxyServerPort { get; set; }
-
-        /// <summary>
-        /// 既定の資格情報で認証するか
-        /// </summary>
-        public bool UseProxyDefaultCredential { get; set; }
-
-        /// <summary>
-        /// ユーザー・パスワード・ドメインで認証するか
-        /// </summary>
-        public bool UseProxyClearTextCredential { get; set; }
-
-        /// <summary>
-        /// プロキシのユーザー
-        /// </summary>
-        public string ProxyServerUserCD { get; set; }
-
-        /// <summary>
-        /// プロキシのパスワード
-        /// </summary>
-        public string ProxyServerUserPassword { get; set; }
-
-        /// <summary>
-        /// プロキシのユーザーのドメイン
-        /// </summary>
-        public string ProxyServerUserDomain { get; set; }
 
         /// <summary>
         /// INIファイルから読み込みます。
@@ -68,6 +23,15 @@ namespace lorrevia.com.Bridge.Common
             m_SystemCD = inSystemCD;
             m_INIFile = new INIFile(new BRGEnvironments().INIFileFolderPath, inFileName, false);
             ExitsINIFile = m_INIFile.INIAttribute.Exists;
+            Refresh();
+        }
+
+        /// <summary>
+        /// INIファイルから読み直します。
+        /// </summary>
+        public override void Refresh()
+        {
+            m_INIFile.Refresh();
             UseProxyServer = m_INIFile["UseProxyServer"].GetBoolSingleValue(false);
             UseProxyServerSettings = m_INIFile["UseProxyServerSettings"].GetBoolSingleValue(false);
             ProxyServerFQDN = m_INIFile["ProxyServerFQDN"].GetStringSingleValue(string.Empty);
@@ -82,7 +46,7 @@ namespace lorrevia.com.Bridge.Common
         /// <summary>
         /// INIファイルに保存します。
         /// </summary>
-        public void Save()
+        public override void Save()
         {
             m_INIFile["UseProxyServer"].SetBoolSingleValue(UseProxyServer);
             m_INIFile["UseProxyServerSettings"].SetBoolSingleValue(UseProxyServerSettings);
