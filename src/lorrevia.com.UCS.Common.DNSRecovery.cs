@@ -30,6 +30,7 @@ namespace lorrevia.com.UCS.Common
             {
                 return address;
             }
+            string error = string.Empty;
             try
             {
                 IPAddress[] addresses = Dns.GetHostAddresses(inFQDN);
@@ -40,13 +41,11 @@ namespace lorrevia.com.UCS.Common
             }
             catch (Exception ex) when (ex is SocketException || ex is ArgumentException)
             {
-                inDNSRecoveryMessageInfo.NTServiceBase.WriteWarningMessage(inDNSRecoveryMessageInfo.SubModule, inDNSRecoveryMessageInfo.OwnerCD, s_UCSResource, 1000,
-                    new string[] { inFQDN, ex.Message });
-                throw new DNSRecoveryException("DNS Resolve Error : " + inFQDN + " : " + ex.Message);
+                error = ex.Message;
             }
             inDNSRecoveryMessageInfo.NTServiceBase.WriteWarningMessage(inDNSRecoveryMessageInfo.SubModule, inDNSRecoveryMessageInfo.OwnerCD, s_UCSResource, 1000,
-                new string[] { inFQDN, string.Empty });
-            throw new DNSRecoveryException("DNS Resolve Error : " + inFQDN);
+                new string[] { inFQDN, error });
+            throw new DNSRecoveryException("DNS Resolve Error : " + inFQDN + (error.Length == 0 ? string.Empty : " : " + error));
         }
     }
 }
