@@ -114,12 +114,13 @@ namespace lorrevia.com.Bridge.Common
             {
                 RoundTripTime = stopwatch.ElapsedMilliseconds;
                 HttpStatus = response.StatusCode;
-                ResultMessage = m_OriginalURL + " : " + (int)response.StatusCode + " " + response.StatusDescription + " time=" + RoundTripTime + "ms";
                 int statusCode = (int)response.StatusCode;
-                if (statusCode >= 300 && statusCode < 400 && response.Headers[HttpResponseHeader.Location] != null)
+                ResultMessage = m_OriginalURL + " : " + statusCode + " " + response.StatusDescription + " time=" + RoundTripTime + "ms";
+                string location = response.Headers[HttpResponseHeader.Location];
+                if (statusCode >= 300 && statusCode < 400 && location != null)
                 {
                     RedirectOccurred = true;
-                    RedirectLocation = response.Headers[HttpResponseHeader.Location];
+                    RedirectLocation = location;
                     ResultMessage += " Location=" + RedirectLocation;
                     return false;
                 }
