@@ -109,6 +109,8 @@ namespace lorrevia.com.UCS.Watch
                 {
                     INIWatchSRV_EventLog.s_EnforceOldEventLogWatch = value;
                     INIWatchSRV_EventLog.s_UpdatedEnforceOldEventLogWatch = true;
+                    // The default raisings depend on the API mode, so the parsed cache is dropped.
+                    s_INIWatchEventRaisings = null;
                 }
             }
         }

@@ -216,6 +216,7 @@ namespace lorrevia.com.UCS.Watch {
         // Held readings are saved before the alert reading, so files keep time order.
         if (this.MNTBase != null) { this.Save(); }
         inMNTBase.SaveUCSMonitorFile();
+        this.LastWriteTime = inMNTBase.OccurredTime;
         this.LastIsGood = inMNTBase.WatcherStatusIsGood;
         this.WriteMessage3000(MonitorFunction.SwitchWrite.ToString());
       } else if (tmpMonitorFunction == MonitorFunction.IntervalWrite1) {

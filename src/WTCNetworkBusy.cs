@@ -123,7 +123,7 @@ namespace lorrevia.com.UCS.Watch
         {
             // Bandwidth is cast to long; the per-second byte rates stay double.
             MNTNetwork mntNetwork = new MNTNetwork(
-                WatcherTypeCode.MemoryCheck, inInstanceMonitor.LastMonitorTime,
+                WatcherTypeCode.WatchTaskCommon, inInstanceMonitor.LastMonitorTime,
                 inInstanceMonitor.InstanceName,
                 (long)inInstanceMonitor.CounterMonitors[c_CounterCurrentBandwidth_Index].Value,
                 (double)inInstanceMonitor.CounterMonitors[c_CounterBytesReceived_Index].Value,

@@ -10,7 +10,7 @@ namespace lorrevia.com.UCS.Monitor
         /// </summary>
         Local = 10,
         /// <summary>
-        /// CPU・ディスクの共通監視タスク
+        /// CPU・ディスク・ネットワークの共通監視タスク
         /// </summary>
         WatchTaskCommon = 20,
         /// <summary>

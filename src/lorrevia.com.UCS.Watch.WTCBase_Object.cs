@@ -74,7 +74,7 @@ namespace lorrevia.com.UCS.Watch
           if (Object_WriteInstance(instanceObj1, out errorMessage))
           {
             // エラーがなければ復帰メッセージ出力
-            if (instanceObj1.BeforeExceptionMessage)
+            if (instanceObj1.BeforeExceptionMessage || instanceObj1.BeforeErrorMessage)
             {
               this.LogWriterForWTC.WriteLogWarningMessage(m_UCSResource, 2010, new string[] { instanceObj1.InstanceName });
               instanceObj1.ClearBeforeMessage();

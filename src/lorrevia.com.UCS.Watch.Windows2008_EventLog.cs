@@ -17,7 +17,10 @@ namespace lorrevia.com.UCS.Watch
     public static bool EventLogSkipCheck(String inLogName)
     {
       // This builds an EventLog for the name given. Only the entry count is read from it.
-      return EventLogSkipCheck(new System.Diagnostics.EventLog(inLogName));
+      using (System.Diagnostics.EventLog vEventLog = new System.Diagnostics.EventLog(inLogName))
+      {
+        return EventLogSkipCheck(vEventLog);
+      }
     }
 
     /// <summary>
@@ -27,7 +30,10 @@ namespace lorrevia.com.UCS.Watch
     /// <returns>スキップ処理が必要な場合はTrue</returns>
     public static bool EventLogSkipCheck(INIWatchEventRaising inINIWatchEventRaising)
     {
-      return EventLogSkipCheck(new System.Diagnostics.EventLog(inINIWatchEventRaising.LogName));
+      using (System.Diagnostics.EventLog vEventLog = new System.Diagnostics.EventLog(inINIWatchEventRaising.LogName))
+      {
+        return EventLogSkipCheck(vEventLog);
+      }
     }
 
     /// <summary>

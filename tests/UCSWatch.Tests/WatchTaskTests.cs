@@ -83,6 +83,42 @@ namespace UCSWatch.Tests
         }
 
         [Fact]
+        public void ObjectTaskReportsRecoveryFromAFailedWrite()
+        {
+            FailEveryOtherWriteTask wtc = new FailEveryOtherWriteTask();
+            Mark mark = new Mark();
+            wtc.Watch();
+            wtc.Watch();
+            wtc.Watch();
+            Assert.Single(Regex.Matches(mark.Log(), "WTCBase_Object#2010 \\| svc"));
+            Assert.Equal(2, Regex.Matches(mark.Log(), "WTCBase_Object#2210 \\| svc \\| down").Count);
+        }
+
+        /// <summary>
+        /// One service instance whose write fails, succeeds, fails, and so on.
+        /// </summary>
+        private class FailEveryOtherWriteTask : WTCBase_Object
+        {
+            private int m_Writes;
+
+            public FailEveryOtherWriteTask()
+                : base(TestEnv.SRV(), TestEnv.Task("UCSServiceWatch", 20), TestEnv.Service, "UCSServiceWatch", "OWN")
+            {
+            }
+
+            protected override InstanceObject[] Object_GetInstances()
+            {
+                return new InstanceObject[] { new InstanceObject_Service("svc") };
+            }
+
+            protected override bool Object_WriteInstance(InstanceObject inInstanceObject, out string outErrorMessage)
+            {
+                outErrorMessage = "down";
+                return ++m_Writes % 2 == 0;
+            }
+        }
+
+        [Fact]
         public void CounterTasksWriteRecordsFromCounterValues()
         {
             TestEnv.WriteINI("UCSWatchDebug.ini", "[DebugEnable]", "True",
@@ -114,6 +150,7 @@ namespace UCSWatch.Tests
             Assert.EndsWith("\"Status100_Good\",\"" + doTime(mark.Rows("MNTCPUBusy").Single(), 4) + "\",\"Average\",\"42\"", mark.Rows("MNTCPUBusy").Single());
             Assert.EndsWith(",\"sda\",\"60\"", mark.Rows("MNTDiskBusy").Single());
             Assert.EndsWith(",\"lo\",\"10000000\",\"1000\",\"2000\"", mark.Rows("MNTNetwork").Single());
+            Assert.StartsWith("\"MNTNetwork\",\"WatchTaskCommon\",", mark.Rows("MNTNetwork").Single());
         }
 
         [Fact]
