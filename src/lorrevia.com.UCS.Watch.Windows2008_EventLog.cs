@@ -30,10 +30,7 @@ namespace lorrevia.com.UCS.Watch
     /// <returns>スキップ処理が必要な場合はTrue</returns>
     public static bool EventLogSkipCheck(INIWatchEventRaising inINIWatchEventRaising)
     {
-      using (System.Diagnostics.EventLog vEventLog = new System.Diagnostics.EventLog(inINIWatchEventRaising.LogName))
-      {
-        return EventLogSkipCheck(vEventLog);
-      }
+      return EventLogSkipCheck(inINIWatchEventRaising.LogName);
     }
 
     /// <summary>
