@@ -27,7 +27,7 @@ namespace lorrevia.com.UCS.Watch
 
         private const string c_DriveNames = "DriveNames";                         // インスタンス名
         private static string[] s_DriveNames;                                   //  に入っているもの
-        private static bool s_UpdatedDriveNamess;                                //  更新されたか
+        private static bool s_UpdatedDriveNames;                                //  更新されたか
 
         private const string c_WatchIntervalSeconds = "WatchIntervalSeconds"; // 監視間隔[Sec]
         private static int s_WatchIntervalSeconds;                            //  300
@@ -77,7 +77,7 @@ namespace lorrevia.com.UCS.Watch
                     // Any assignment marks the drive list as changed, even if its contents are
                     // identical.
                     s_DriveNames = value;
-                    s_UpdatedDriveNamess = true;
+                    s_UpdatedDriveNames = true;
             }
         }
 
@@ -183,7 +183,7 @@ namespace lorrevia.com.UCS.Watch
         private static void ClearUpdate()
         {
             s_UpdatedAutomatic = false;
-            s_UpdatedDriveNamess = false;
+            s_UpdatedDriveNames = false;
             s_UpdatedWatchIntervalSeconds = false;
             s_UpdatedWriteMonitorIntervalSeconds = false;
             s_UpdatedWriteMonitorIntervalSeconds_Short = false;
@@ -197,7 +197,7 @@ namespace lorrevia.com.UCS.Watch
             {
                 s_INIFile[c_Automatic].SetBoolSingleValue(s_Automatic);
             }
-            if (s_UpdatedDriveNamess)
+            if (s_UpdatedDriveNames)
             {
                 s_INIFile[c_DriveNames].Params = s_DriveNames;  //既存の値を入れ替える。
             }

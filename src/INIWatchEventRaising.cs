@@ -132,7 +132,7 @@ namespace lorrevia.com.UCS.Watch
                     {
                         // The lookup is keyed by LogName, so LogName must be set before this
                         // property is first read.
-                        m_INIReleasedEvents = INIWatchSRV_EventLog.GetReleasedEvnets(LogName);
+                        m_INIReleasedEvents = INIWatchSRV_EventLog.GetReleasedEvents(LogName);
                     }
                     else
                     {
@@ -150,9 +150,9 @@ namespace lorrevia.com.UCS.Watch
         /// UseReleasedEventsがfalse、ソース・EventIDがマッチしない場合はfalse。
         /// </summary>
         /// <param name="inSource">ソース</param>
-        /// <param name="inEvnetID">EventID</param>
+        /// <param name="inEventID">EventID</param>
         /// <returns></returns>
-        public bool CheckReleaseEvent(string inSource , long inEvnetID)
+        public bool CheckReleaseEvent(string inSource , long inEventID)
         {
             // With released events off, no event is ever treated as released, so the cached list
             // is not even built.
@@ -166,7 +166,7 @@ namespace lorrevia.com.UCS.Watch
                 // Source is compared case-insensitively but EventID must match exactly; the first
                 // matching entry wins.
                 if (string.Compare(la_INIReleasedEvent.Source , inSource , true) == 0 &&
-                    la_INIReleasedEvent.EventID == inEvnetID)
+                    la_INIReleasedEvent.EventID == inEventID)
                 {
                     return true;
                 }

@@ -323,7 +323,7 @@ namespace lorrevia.com.UCS.Watch
         /// <summary>
         /// Log names are matched without regard to case.
         /// </summary>
-        public static INIReleasedEvent[] GetReleasedEvnets(string inLogName)
+        public static INIReleasedEvent[] GetReleasedEvents(string inLogName)
         {
             List<INIReleasedEvent> vList = new List<INIReleasedEvent>();
             foreach (var vItem in INIReleasedEvents)
@@ -340,7 +340,7 @@ namespace lorrevia.com.UCS.Watch
         /// alone. The merged list is sorted before encoding, so the stored order does not depend on
         /// the order of calls.
         /// </summary>
-        public static void SetReleasedEvnets(string inLogName, INIReleasedEvent[] inINIReleasedEvents)
+        public static void SetReleasedEvents(string inLogName, INIReleasedEvent[] inINIReleasedEvents)
         {
             List<INIReleasedEvent> vList = new List<INIReleasedEvent>();
             foreach (var vItem in INIReleasedEvents)
@@ -364,7 +364,7 @@ namespace lorrevia.com.UCS.Watch
         /// </summary>
         public static void ClearReleasedEvents(string inLogName)
         {
-            SetReleasedEvnets(inLogName, new INIReleasedEvent[] { });
+            SetReleasedEvents(inLogName, new INIReleasedEvent[] { });
         }
         #endregion ReleasedEvents
 

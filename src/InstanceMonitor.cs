@@ -289,18 +289,18 @@ namespace lorrevia.com.UCS.Watch {
     public override int WriteMonitorIntervalSeconds_Short { get { return this.m_INIPerformanceMonitorWatch.WriteMonitorIntervalSeconds_Short; } }
     public override int WriteMonitorShortIntervalOutputNumber { get { return this.m_INIPerformanceMonitorWatch.WriteMonitorShortIntervalOutputNumber; } }
     public override string GetInstanceName(MNTBase_WithStatus inMNTBase) {
-      StringBuilder tmp = new StringBuilder();
+      StringBuilder tmpInstanceName = new StringBuilder();
       // The cast throws for any reading that is not an MNTCustomBase. Any type other than
       // MNTCustom0 gets the Custom1 prefix.
       MNTCustomBase tmpMNTCustomBase = (MNTCustomBase)inMNTBase;
-      if (inMNTBase is MNTCustom0) { tmp.Append("Custom0"); }
-      else { tmp.Append("Custom1"); }
-      tmp.Append("[" + tmpMNTCustomBase.CustomKey1 + "]");
-      tmp.Append("[" + tmpMNTCustomBase.CustomKey2 + "]");
-      tmp.Append("[" + tmpMNTCustomBase.CustomKey3 + "]");
-      tmp.Append("[" + tmpMNTCustomBase.CustomKey4 + "]");
-      tmp.Append("[" + tmpMNTCustomBase.CustomKey5 + "]");
-      return tmp.ToString();
+      if (inMNTBase is MNTCustom0) { tmpInstanceName.Append("Custom0"); }
+      else { tmpInstanceName.Append("Custom1"); }
+      tmpInstanceName.Append("[" + tmpMNTCustomBase.CustomKey1 + "]");
+      tmpInstanceName.Append("[" + tmpMNTCustomBase.CustomKey2 + "]");
+      tmpInstanceName.Append("[" + tmpMNTCustomBase.CustomKey3 + "]");
+      tmpInstanceName.Append("[" + tmpMNTCustomBase.CustomKey4 + "]");
+      tmpInstanceName.Append("[" + tmpMNTCustomBase.CustomKey5 + "]");
+      return tmpInstanceName.ToString();
     }
     public override void SetWatcherStatus(MNTBase_WithStatus inMNTBase) {
       MNTCustomBase tmpMNTCustomBase = (MNTCustomBase)inMNTBase;
@@ -403,13 +403,13 @@ namespace lorrevia.com.UCS.Watch {
         tmpMNTPhysicalMemory.WatcherStatusIsGood = ErrorCondition_PhysicalMemory.CheckErrorConditionIsGood(tmpTBLErrorCondition_PhysicalMemory, tmpMNTPhysicalMemory);
       }
     }
-    private TBLErrorCondition_PhysicalMemory doGetTBLErrorCondition_PhysicalMemory(MNTPhysicalMemory tmpMNTPhysicalMemory) {
+    private TBLErrorCondition_PhysicalMemory doGetTBLErrorCondition_PhysicalMemory(MNTPhysicalMemory inMNTPhysicalMemory) {
       TBLErrorCondition_PhysicalMemory tmpTBLErrorCondition_PhysicalMemory;
       TBLErrorCondition[] tmpTBLErrorConditions = INIDefineUp.TBLErrorConditions_Node_PhysicalMemory;
-      tmpTBLErrorCondition_PhysicalMemory = ErrorCondition_PhysicalMemory.GetErrorCondition(tmpTBLErrorConditions, tmpMNTPhysicalMemory.OccurredTime, tmpMNTPhysicalMemory);
+      tmpTBLErrorCondition_PhysicalMemory = ErrorCondition_PhysicalMemory.GetErrorCondition(tmpTBLErrorConditions, inMNTPhysicalMemory.OccurredTime, inMNTPhysicalMemory);
       if (tmpTBLErrorCondition_PhysicalMemory != null) { return tmpTBLErrorCondition_PhysicalMemory; }
       tmpTBLErrorConditions = INIDefineUp.TBLErrorConditions_Owner_PhysicalMemory;
-      return ErrorCondition_PhysicalMemory.GetErrorCondition(tmpTBLErrorConditions, tmpMNTPhysicalMemory.OccurredTime, tmpMNTPhysicalMemory);
+      return ErrorCondition_PhysicalMemory.GetErrorCondition(tmpTBLErrorConditions, inMNTPhysicalMemory.OccurredTime, inMNTPhysicalMemory);
     }
   }
   public class StockMonitor_Memory_Virtual : StockMonitorBase {
@@ -431,13 +431,13 @@ namespace lorrevia.com.UCS.Watch {
         tmpMNTVirtualMemory.WatcherStatusIsGood = ErrorCondition_VirtualMemory.CheckErrorConditionIsGood(tmpTBLErrorCondition_VirtualMemory, tmpMNTVirtualMemory);
       }
     }
-    private TBLErrorCondition_VirtualMemory doGetTBLErrorCondition_VirtualMemory(MNTVirtualMemory tmpMNTVirtualMemory) {
+    private TBLErrorCondition_VirtualMemory doGetTBLErrorCondition_VirtualMemory(MNTVirtualMemory inMNTVirtualMemory) {
       TBLErrorCondition_VirtualMemory tmpTBLErrorCondition_VirtualMemory;
       TBLErrorCondition[] tmpTBLErrorConditions = INIDefineUp.TBLErrorConditions_Node_VirtualMemory;
-      tmpTBLErrorCondition_VirtualMemory = ErrorCondition_VirtualMemory.GetErrorCondition(tmpTBLErrorConditions, tmpMNTVirtualMemory.OccurredTime, tmpMNTVirtualMemory);
+      tmpTBLErrorCondition_VirtualMemory = ErrorCondition_VirtualMemory.GetErrorCondition(tmpTBLErrorConditions, inMNTVirtualMemory.OccurredTime, inMNTVirtualMemory);
       if (tmpTBLErrorCondition_VirtualMemory != null) { return tmpTBLErrorCondition_VirtualMemory; }
       tmpTBLErrorConditions = INIDefineUp.TBLErrorConditions_Owner_VirtualMemory;
-      return ErrorCondition_VirtualMemory.GetErrorCondition(tmpTBLErrorConditions, tmpMNTVirtualMemory.OccurredTime, tmpMNTVirtualMemory);
+      return ErrorCondition_VirtualMemory.GetErrorCondition(tmpTBLErrorConditions, inMNTVirtualMemory.OccurredTime, inMNTVirtualMemory);
     }
   }
 }

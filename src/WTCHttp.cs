@@ -66,20 +66,20 @@ namespace lorrevia.com.UCS.Watch
         }
         public static INIWatchTask Install(INIWatchSRV inINIWatchSRV)
         {
-            INIWatchTask inINIWatchTask = new INIWatchTask(inINIWatchSRV.INIWatchTasks);
-            inINIWatchTask.TaskCD = c_MyTaskCD;
-            inINIWatchTask.TaskName = c_MyTaskName;
-            inINIWatchTask.ModuleType = INIWatchTask.ModuleTypeCode.DLL;
-            inINIWatchTask.WatchDLLType = INIWatchTask.WatchDLLTypeCode.UCSHttpWatch;
+            INIWatchTask newINIWatchTask = new INIWatchTask(inINIWatchSRV.INIWatchTasks);
+            newINIWatchTask.TaskCD = c_MyTaskCD;
+            newINIWatchTask.TaskName = c_MyTaskName;
+            newINIWatchTask.ModuleType = INIWatchTask.ModuleTypeCode.DLL;
+            newINIWatchTask.WatchDLLType = INIWatchTask.WatchDLLTypeCode.UCSHttpWatch;
             // Runs every 300 seconds; the task's only normal return code is zero.
-            inINIWatchTask.IntervalSeconds = 300;
-            inINIWatchTask.UseReturnCodeCheck = true;
-            inINIWatchTask.NormalCodeList.Clear();
-            inINIWatchTask.NormalCodeList.Add(INIWatchTask.ReturnCodeZero);
-            inINIWatchTask.MaximumRuntimeSeconds = -1;
+            newINIWatchTask.IntervalSeconds = 300;
+            newINIWatchTask.UseReturnCodeCheck = true;
+            newINIWatchTask.NormalCodeList.Clear();
+            newINIWatchTask.NormalCodeList.Add(INIWatchTask.ReturnCodeZero);
+            newINIWatchTask.MaximumRuntimeSeconds = -1;
 
-            inINIWatchSRV.InstallTask(inINIWatchTask);
-            return inINIWatchTask;
+            inINIWatchSRV.InstallTask(newINIWatchTask);
+            return newINIWatchTask;
         }
         public static void Uninstall(INIWatchSRV inINIWatchSRV)
         {
@@ -247,11 +247,11 @@ namespace lorrevia.com.UCS.Watch
         /// </summary>
         private void Http(EndpointAddress inEndpointAddress)
         {
-            long totalRountTripTime = 0;
+            long totalRoundTripTime = 0;
             // Seeded with the extremes so the first successful round trip sets both max and min;
             // if nothing succeeds, both are reset to -1 after the loop.
             long maxRoundTripTime = Int64.MinValue;
-            long minRountTripTime = Int64.MaxValue;
+            long minRoundTripTime = Int64.MaxValue;
             int checkCount = 0;
             int successCount = 0;
             int failCount = 0;
@@ -302,14 +302,14 @@ namespace lorrevia.com.UCS.Watch
                     {
                         successCount++;
                         long workTime = (long)httpCheck.RoundTripTime;
-                        totalRountTripTime += workTime;
+                        totalRoundTripTime += workTime;
                         if (maxRoundTripTime < workTime)
                         {
                             maxRoundTripTime = workTime;
                         }
-                        if (minRountTripTime > workTime)
+                        if (minRoundTripTime > workTime)
                         {
-                            minRountTripTime = workTime;
+                            minRoundTripTime = workTime;
                         }
                     }
                     else
@@ -326,20 +326,20 @@ namespace lorrevia.com.UCS.Watch
             }
             // -1 marks "no data" for the average, min and max when no check succeeded. For
             // example, round trips of 100, 150 and 200 give average 150, min 100 and max 200.
-            long averageRountTripTime = -1;
+            long averageRoundTripTime = -1;
             if (successCount == 0)
             {
                 maxRoundTripTime = -1;
-                minRountTripTime = -1;
+                minRoundTripTime = -1;
             }
             else
             {
                 // Integer division truncates; totals of 301 over 2 successes give 150.
-                averageRountTripTime = totalRountTripTime / successCount;
+                averageRoundTripTime = totalRoundTripTime / successCount;
             }
             new MNTHttp(WatcherTypeCode.HttpCheck, inEndpointAddress.EndpointOwner.OwnerID, inEndpointAddress.EndpointOwner.OwnerCD,
                 inEndpointAddress.NodeID, inEndpointAddress.ForDisplayEndpoint, inEndpointAddress.ForUseEndpoint,
-                successCount, failCount, minRountTripTime, maxRoundTripTime, averageRountTripTime, resultMessage.ToString()).SaveUCSMonitorFile();
+                successCount, failCount, minRoundTripTime, maxRoundTripTime, averageRoundTripTime, resultMessage.ToString()).SaveUCSMonitorFile();
         }
         /// <summary>
         /// Resolves the URL through DNS recovery, validates the resolved address against the FQDN

@@ -39,20 +39,20 @@ namespace lorrevia.com.UCS.Watch
             // The task is built against a fresh INIWatchSRV's task list but installed into the
             // passed one.
             INIWatchSRV workINIWatchSRV = new INIWatchSRV();
-            INIWatchTask inINIWatchTask = new INIWatchTask(workINIWatchSRV.INIWatchTasks);
-            inINIWatchTask.TaskCD = c_MyTaskCD;
-            inINIWatchTask.TaskName = c_MyTaskName;
-            inINIWatchTask.ModuleType = INIWatchTask.ModuleTypeCode.DLL;
-            inINIWatchTask.WatchDLLType = INIWatchTask.WatchDLLTypeCode.UCSMemoryWatch;
+            INIWatchTask newINIWatchTask = new INIWatchTask(workINIWatchSRV.INIWatchTasks);
+            newINIWatchTask.TaskCD = c_MyTaskCD;
+            newINIWatchTask.TaskName = c_MyTaskName;
+            newINIWatchTask.ModuleType = INIWatchTask.ModuleTypeCode.DLL;
+            newINIWatchTask.WatchDLLType = INIWatchTask.WatchDLLTypeCode.UCSMemoryWatch;
             // -1 interval, unlike the 300 and 900 seconds used by the other tasks.
-            inINIWatchTask.IntervalSeconds = -1;
-            inINIWatchTask.UseReturnCodeCheck = true;
-            inINIWatchTask.NormalCodeList.Clear();
-            inINIWatchTask.NormalCodeList.Add(INIWatchTask.ReturnCodeZero);
-            inINIWatchTask.MaximumRuntimeSeconds = -1;
+            newINIWatchTask.IntervalSeconds = -1;
+            newINIWatchTask.UseReturnCodeCheck = true;
+            newINIWatchTask.NormalCodeList.Clear();
+            newINIWatchTask.NormalCodeList.Add(INIWatchTask.ReturnCodeZero);
+            newINIWatchTask.MaximumRuntimeSeconds = -1;
 
-            inINIWatchSRV.InstallTask(inINIWatchTask);
-            return inINIWatchTask;
+            inINIWatchSRV.InstallTask(newINIWatchTask);
+            return newINIWatchTask;
         }
         public static void Uninstall(INIWatchSRV inINIWatchSRV)
         {
@@ -113,9 +113,9 @@ namespace lorrevia.com.UCS.Watch
         {
             InstanceMonitor[] instances;
 
-            foreach (InstanceMonitor inInstanceMonitor in this.InstanceMonitorList)
+            foreach (InstanceMonitor instanceMonitor in this.InstanceMonitorList)
             {
-                inInstanceMonitor.Checked = false;
+                instanceMonitor.Checked = false;
             }
 
             try
@@ -176,23 +176,23 @@ namespace lorrevia.com.UCS.Watch
             }
 
             // Iterates over a copy because items are removed inside the loop.
-            foreach (InstanceMonitor inInstanceMonitor in this.InstanceMonitorList.ToArray())
+            foreach (InstanceMonitor instanceMonitor in this.InstanceMonitorList.ToArray())
             {
                 if (this.StateOfStopDemand)
                 {
                     return;
                 }
 
-                if (inInstanceMonitor.ToRemove == true)
+                if (instanceMonitor.ToRemove == true)
                 {
-                    InstanceMonitorList.Remove(inInstanceMonitor);
+                    InstanceMonitorList.Remove(instanceMonitor);
                     continue;
                 }
 
-                if (inInstanceMonitor.Checked == false)
+                if (instanceMonitor.Checked == false)
                 {
-                    LogWriterForWTC.WriteLogInformationMessage(m_UCSResource, 2900, inInstanceMonitor.InstanceName);
-                    InstanceMonitorList.Remove(inInstanceMonitor);
+                    LogWriterForWTC.WriteLogInformationMessage(m_UCSResource, 2900, instanceMonitor.InstanceName);
+                    InstanceMonitorList.Remove(instanceMonitor);
                     continue;
                 }
             }
@@ -204,11 +204,11 @@ namespace lorrevia.com.UCS.Watch
         {
             outInstanceMonitor = null;
 
-            foreach (InstanceMonitor inInstanceMonitor in this.InstanceMonitorList)
+            foreach (InstanceMonitor instanceMonitor in this.InstanceMonitorList)
             {
-                if (inInstanceMonitor.InstanceName == inInstanceName)
+                if (instanceMonitor.InstanceName == inInstanceName)
                 {
-                    outInstanceMonitor = inInstanceMonitor;
+                    outInstanceMonitor = instanceMonitor;
                     return true;
                 }
             }
@@ -219,14 +219,14 @@ namespace lorrevia.com.UCS.Watch
         #region WriteInstanceMonitor
         protected virtual void WriteInstanceMonitorList()
         {
-            foreach (InstanceMonitor inInstanceMonitor in this.InstanceMonitorList)
+            foreach (InstanceMonitor instanceMonitor in this.InstanceMonitorList)
             {
                 if (this.StateOfStopDemand)
                 {
                     return;
                 }
 
-                WriteInstanceMonitor(inInstanceMonitor);
+                WriteInstanceMonitor(instanceMonitor);
             }
         }
         protected void WriteInstanceMonitor(InstanceMonitor inInstanceMonitor)

@@ -53,20 +53,20 @@ namespace lorrevia.com.UCS.Watch
         public static INIWatchTask Install(INIWatchSRV inINIWatchSRV)
         {
             INIWatchSRV workINIWatchSRV = new INIWatchSRV();
-            INIWatchTask inINIWatchTask = new INIWatchTask(workINIWatchSRV.INIWatchTasks);
-            inINIWatchTask.TaskCD = c_MyTaskCD;
-            inINIWatchTask.TaskName = c_MyTaskName;
-            inINIWatchTask.ModuleType = INIWatchTask.ModuleTypeCode.DLL;
-            inINIWatchTask.WatchDLLType = INIWatchTask.WatchDLLTypeCode.UCSNetworkBusyWatch;
+            INIWatchTask newINIWatchTask = new INIWatchTask(workINIWatchSRV.INIWatchTasks);
+            newINIWatchTask.TaskCD = c_MyTaskCD;
+            newINIWatchTask.TaskName = c_MyTaskName;
+            newINIWatchTask.ModuleType = INIWatchTask.ModuleTypeCode.DLL;
+            newINIWatchTask.WatchDLLType = INIWatchTask.WatchDLLTypeCode.UCSNetworkBusyWatch;
             // Runs every 900 seconds, with zero as the only normal return code.
-            inINIWatchTask.IntervalSeconds = 900;
-            inINIWatchTask.UseReturnCodeCheck = true;
-            inINIWatchTask.NormalCodeList.Clear();
-            inINIWatchTask.NormalCodeList.Add(INIWatchTask.ReturnCodeZero);
-            inINIWatchTask.MaximumRuntimeSeconds = -1;
+            newINIWatchTask.IntervalSeconds = 900;
+            newINIWatchTask.UseReturnCodeCheck = true;
+            newINIWatchTask.NormalCodeList.Clear();
+            newINIWatchTask.NormalCodeList.Add(INIWatchTask.ReturnCodeZero);
+            newINIWatchTask.MaximumRuntimeSeconds = -1;
 
-            inINIWatchSRV.InstallTask(inINIWatchTask);
-            return inINIWatchTask;
+            inINIWatchSRV.InstallTask(newINIWatchTask);
+            return newINIWatchTask;
         }
         public static void Uninstall(INIWatchSRV inINIWatchSRV)
         {

@@ -387,7 +387,7 @@ namespace lorrevia.com.UCS.Watch
 			}
 			catch (DNSRecoveryException _DNSRecoveryException)
 			{
-				MNTPing _MNTPing1FQDN = new MNTPing(WatcherTypeCode.Ping
+				MNTPing _MNTPingFQDN = new MNTPing(WatcherTypeCode.Ping
 												  , inEndpointAddress.EndpointOwner.OwnerID
 												  , inEndpointAddress.EndpointOwner.OwnerCD
 												  , inEndpointAddress.NodeID
@@ -399,7 +399,7 @@ namespace lorrevia.com.UCS.Watch
 												  , -1
 												  , -1
 												  , _DNSRecoveryException.Message);
-				_MNTPing1FQDN.SaveUCSMonitorFile();
+				_MNTPingFQDN.SaveUCSMonitorFile();
 
 				return;
 			}

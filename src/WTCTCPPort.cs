@@ -91,20 +91,20 @@ namespace lorrevia.com.UCS.Watch
 
         public static INIWatchTask Install(INIWatchSRV inINIWatchSRV)
         {
-            INIWatchTask rINIWatchTask = new INIWatchTask(inINIWatchSRV.INIWatchTasks);
-            rINIWatchTask.TaskCD = c_MyTaskCD;
-            rINIWatchTask.TaskName = c_MyTaskName;
-            rINIWatchTask.ModuleType = INIWatchTask.ModuleTypeCode.DLL;
-            rINIWatchTask.WatchDLLType = INIWatchTask.WatchDLLTypeCode.UCSTCPPortWatch;
+            INIWatchTask newINIWatchTask = new INIWatchTask(inINIWatchSRV.INIWatchTasks);
+            newINIWatchTask.TaskCD = c_MyTaskCD;
+            newINIWatchTask.TaskName = c_MyTaskName;
+            newINIWatchTask.ModuleType = INIWatchTask.ModuleTypeCode.DLL;
+            newINIWatchTask.WatchDLLType = INIWatchTask.WatchDLLTypeCode.UCSTCPPortWatch;
             // Runs every 300 seconds; return code 0 is the only normal code, and Watch always
             // returns 0.
-            rINIWatchTask.IntervalSeconds = 300;
-            rINIWatchTask.UseReturnCodeCheck = true;
-            rINIWatchTask.NormalCodeList.Clear();
-            rINIWatchTask.NormalCodeList.Add(0);
-            rINIWatchTask.MaximumRuntimeSeconds = -1;
-            inINIWatchSRV.InstallTask(rINIWatchTask);
-            return rINIWatchTask;
+            newINIWatchTask.IntervalSeconds = 300;
+            newINIWatchTask.UseReturnCodeCheck = true;
+            newINIWatchTask.NormalCodeList.Clear();
+            newINIWatchTask.NormalCodeList.Add(0);
+            newINIWatchTask.MaximumRuntimeSeconds = -1;
+            inINIWatchSRV.InstallTask(newINIWatchTask);
+            return newINIWatchTask;
         }
 
         public static void Uninstall(INIWatchSRV inINIWatchSRV)

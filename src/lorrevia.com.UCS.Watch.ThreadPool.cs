@@ -36,7 +36,7 @@ namespace lorrevia.com.UCS.Watch
     public int ThreadCount { get; private set; }
 
     /// <summary>
-    /// スレッドプール利用元のWindowTaskCommonBaseクラス
+    /// スレッドプール利用元のWTCBaseクラス
     /// </summary>
     public WTCBase WTCBase { get; private set; }
 
@@ -99,15 +99,15 @@ namespace lorrevia.com.UCS.Watch
     /// <param name="inWTCBase">スレッドプール利用元のWTCBaseクラス</param>
     /// <param name="inEnqueueObjects">エンキュー対象オブジェクト配列</param>
     /// <param name="inActionWorker">エンキュー対象オブジェクトに対する処理関数</param>
-    /// <param name="inExceptionWorkder">例外発生時の処理指示関数</param>
+    /// <param name="inExceptionWorker">例外発生時の処理指示関数</param>
     /// <param name="inMaximumInstanceCountPerThread">スレッドあたり最大処理実体数</param>
     /// <param name="inMaximumThreadCount">最大スレッド数</param>
-    public ThreadPool(WTCBase inWTCBase, object[] inEnqueueObjects, ActionWorker inActionWorker, ExceptionWorker inExceptionWorkder, int inMaximumInstanceCountPerThread, int inMaximumThreadCount)
+    public ThreadPool(WTCBase inWTCBase, object[] inEnqueueObjects, ActionWorker inActionWorker, ExceptionWorker inExceptionWorker, int inMaximumInstanceCountPerThread, int inMaximumThreadCount)
     {
       WTCBase = inWTCBase;
       EnqueueObjects = inEnqueueObjects;
       ActionWorker = inActionWorker;
-      ExceptionWorker = inExceptionWorkder;
+      ExceptionWorker = inExceptionWorker;
       MaximumInstanceCountPerThread = inMaximumInstanceCountPerThread;
       MaximumThreadCount = inMaximumThreadCount;
 

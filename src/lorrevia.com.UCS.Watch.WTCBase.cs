@@ -92,14 +92,14 @@ namespace lorrevia.com.UCS.Watch
     /// <summary>
     /// WTCBaseクラスを生成します。
     /// </summary>
-    /// <param name="inINIWarchSRV">INIWatchSRVクラス</param>
+    /// <param name="inINIWatchSRV">INIWatchSRVクラス</param>
     /// <param name="inINIWatchTask">INIWatchTaskクラス</param>
     /// <param name="inNTServiceBase">実行NTServiceクラス</param>
     /// <param name="inResourceName">リソース名</param>
     /// <param name="inOwnerCD">オーナー識別コード</param>
-    public WTCBase(INIWatchSRV inINIWarchSRV, INIWatchTask inINIWatchTask, NTServiceBase inNTServiceBase, string inResourceName, string inOwnerCD)
+    public WTCBase(INIWatchSRV inINIWatchSRV, INIWatchTask inINIWatchTask, NTServiceBase inNTServiceBase, string inResourceName, string inOwnerCD)
     {
-      m_INIWatchSRV = inINIWarchSRV;
+      m_INIWatchSRV = inINIWatchSRV;
       m_INIWatchTask = inINIWatchTask;
 
       // Set only once, by StopRequest. Pools, workers and loops poll it and stop at their next

@@ -61,7 +61,7 @@ namespace lorrevia.com.UCS.Watch
       doRefreshInstanceObject();
 
       // インスタンスのループ
-      foreach (InstanceObject instanceObj1 in m_InstanceObjectList)
+      foreach (InstanceObject instanceObj in m_InstanceObjectList)
       {
         if (StateOfStopDemand)
         {
@@ -71,22 +71,22 @@ namespace lorrevia.com.UCS.Watch
         try
         {
           string errorMessage;
-          if (Object_WriteInstance(instanceObj1, out errorMessage))
+          if (Object_WriteInstance(instanceObj, out errorMessage))
           {
             // エラーがなければ復帰メッセージ出力
-            if (instanceObj1.BeforeExceptionMessage || instanceObj1.BeforeErrorMessage)
+            if (instanceObj.BeforeExceptionMessage || instanceObj.BeforeErrorMessage)
             {
-              this.LogWriterForWTC.WriteLogWarningMessage(m_UCSResource, 2010, new string[] { instanceObj1.InstanceName });
-              instanceObj1.ClearBeforeMessage();
+              this.LogWriterForWTC.WriteLogWarningMessage(m_UCSResource, 2010, new string[] { instanceObj.InstanceName });
+              instanceObj.ClearBeforeMessage();
             }
           }
           else
           {
             // エラーメッセージ
-            if (!instanceObj1.BeforeErrorMessage)
+            if (!instanceObj.BeforeErrorMessage)
             {
-              this.LogWriterForWTC.WriteLogWarningMessage(m_UCSResource, 2210, new string[] { instanceObj1.InstanceName, errorMessage });
-              instanceObj1.SetBeforeErrorMessage();
+              this.LogWriterForWTC.WriteLogWarningMessage(m_UCSResource, 2210, new string[] { instanceObj.InstanceName, errorMessage });
+              instanceObj.SetBeforeErrorMessage();
             }
           }
 
@@ -101,10 +101,10 @@ namespace lorrevia.com.UCS.Watch
           }
 
           // エラーが発生した場合は、警告メッセージ出力
-          if (!instanceObj1.BeforeExceptionMessage)
+          if (!instanceObj.BeforeExceptionMessage)
           {
-            this.LogWriterForWTC.WriteLogWarningMessage(m_UCSResource, 2200, new string[] { instanceObj1.InstanceName, UserException.GetExceptionMessage(e) });
-            instanceObj1.SetBeforeExceptionMessage();
+            this.LogWriterForWTC.WriteLogWarningMessage(m_UCSResource, 2200, new string[] { instanceObj.InstanceName, UserException.GetExceptionMessage(e) });
+            instanceObj.SetBeforeExceptionMessage();
           }
         }
       }

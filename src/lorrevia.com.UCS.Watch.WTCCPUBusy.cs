@@ -37,7 +37,7 @@ namespace lorrevia.com.UCS.Watch
         private static string[] s_CounterNames = new string[] { c_CounterProcessorTime };
 
         /// <summary>
-        /// WatchTaskCommonBase_CPUBusyがサポートするタスク識別コード
+        /// WTCCPUBusyがサポートするタスク識別コード
         /// </summary>
         public static string MyTaskCD
         {
@@ -45,7 +45,7 @@ namespace lorrevia.com.UCS.Watch
         }
 
         /// <summary>
-        /// WatchTaskCommonBase_CPUBusyのタスク識別名
+        /// WTCCPUBusyのタスク識別名
         /// </summary>
         public static string MyTaskName
         {
@@ -77,21 +77,21 @@ namespace lorrevia.com.UCS.Watch
         {
             // The new task is built from a fresh INIWatchSRV's task list but installed into the
             // one passed in.
-            INIWatchSRV iniCTS = new INIWatchSRV();
-            INIWatchTask newITask = new INIWatchTask(iniCTS.INIWatchTasks);
-            newITask.TaskCD = WTCCPUBusy.MyTaskCD;
-            newITask.TaskName = WTCCPUBusy.MyTaskName;
-            newITask.ModuleType = INIWatchTask.ModuleTypeCode.DLL;
-            newITask.WatchDLLType = INIWatchTask.WatchDLLTypeCode.UCSCPUBusyWatch;
+            INIWatchSRV workINIWatchSRV = new INIWatchSRV();
+            INIWatchTask newINIWatchTask = new INIWatchTask(workINIWatchSRV.INIWatchTasks);
+            newINIWatchTask.TaskCD = WTCCPUBusy.MyTaskCD;
+            newINIWatchTask.TaskName = WTCCPUBusy.MyTaskName;
+            newINIWatchTask.ModuleType = INIWatchTask.ModuleTypeCode.DLL;
+            newINIWatchTask.WatchDLLType = INIWatchTask.WatchDLLTypeCode.UCSCPUBusyWatch;
             // IntervalSeconds and MaximumRuntimeSeconds are set to -1, and return code 0 alone
             // counts as normal. The same pattern is used in the other Install methods.
-            newITask.IntervalSeconds = -1;
-            newITask.UseReturnCodeCheck = true;
-            newITask.NormalCodeList.Clear();
-            newITask.NormalCodeList.Add(0);
-            newITask.MaximumRuntimeSeconds = -1;
-            inINIWatchSRV.InstallTask(newITask);
-            return newITask;
+            newINIWatchTask.IntervalSeconds = -1;
+            newINIWatchTask.UseReturnCodeCheck = true;
+            newINIWatchTask.NormalCodeList.Clear();
+            newINIWatchTask.NormalCodeList.Add(0);
+            newINIWatchTask.MaximumRuntimeSeconds = -1;
+            inINIWatchSRV.InstallTask(newINIWatchTask);
+            return newINIWatchTask;
         }
 
         /// <summary>

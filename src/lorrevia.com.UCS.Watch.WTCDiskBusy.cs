@@ -79,19 +79,19 @@ namespace lorrevia.com.UCS.Watch
     /// <returns>インストールしたINIWatchTaskクラス</returns>
     public static INIWatchTask Install(INIWatchSRV inINIWatchSRV)
     {
-      INIWatchSRV iniCTS = new INIWatchSRV();
-      INIWatchTask newITask = new INIWatchTask(iniCTS.INIWatchTasks);
-      newITask.TaskCD = WTCDiskBusy.MyTaskCD;
-      newITask.TaskName = WTCDiskBusy.MyTaskName;
-      newITask.ModuleType = INIWatchTask.ModuleTypeCode.DLL;
-      newITask.WatchDLLType = INIWatchTask.WatchDLLTypeCode.UCSDiskBusyWatch;
-      newITask.IntervalSeconds = -1;
-      newITask.UseReturnCodeCheck = true;
-      newITask.NormalCodeList.Clear();
-      newITask.NormalCodeList.Add(0);
-      newITask.MaximumRuntimeSeconds = -1;
-      inINIWatchSRV.InstallTask(newITask);
-      return newITask;
+      INIWatchSRV workINIWatchSRV = new INIWatchSRV();
+      INIWatchTask newINIWatchTask = new INIWatchTask(workINIWatchSRV.INIWatchTasks);
+      newINIWatchTask.TaskCD = WTCDiskBusy.MyTaskCD;
+      newINIWatchTask.TaskName = WTCDiskBusy.MyTaskName;
+      newINIWatchTask.ModuleType = INIWatchTask.ModuleTypeCode.DLL;
+      newINIWatchTask.WatchDLLType = INIWatchTask.WatchDLLTypeCode.UCSDiskBusyWatch;
+      newINIWatchTask.IntervalSeconds = -1;
+      newINIWatchTask.UseReturnCodeCheck = true;
+      newINIWatchTask.NormalCodeList.Clear();
+      newINIWatchTask.NormalCodeList.Add(0);
+      newINIWatchTask.MaximumRuntimeSeconds = -1;
+      inINIWatchSRV.InstallTask(newINIWatchTask);
+      return newINIWatchTask;
     }
 
     /// <summary>

@@ -58,19 +58,19 @@ namespace lorrevia.com.UCS.Watch
     /// <returns>インストールしたINIWatchTaskクラス</returns>
     public static INIWatchTask Install(INIWatchSRV inINIWatchSRV)
     {
-      INIWatchSRV iniCTS = new INIWatchSRV();
-      INIWatchTask newITask = new INIWatchTask(iniCTS.INIWatchTasks);
-      newITask.TaskCD = WTCDiskSpace.MyTaskCD;
-      newITask.TaskName = WTCDiskSpace.MyTaskName;
-      newITask.ModuleType = INIWatchTask.ModuleTypeCode.DLL;
-      newITask.WatchDLLType = INIWatchTask.WatchDLLTypeCode.UCSDiskSpaceWatch;
-      newITask.IntervalSeconds = -1;
-      newITask.UseReturnCodeCheck = true;
-      newITask.NormalCodeList.Clear();
-      newITask.NormalCodeList.Add(0);
-      newITask.MaximumRuntimeSeconds = -1;
-      inINIWatchSRV.InstallTask(newITask);
-      return newITask;
+      INIWatchSRV workINIWatchSRV = new INIWatchSRV();
+      INIWatchTask newINIWatchTask = new INIWatchTask(workINIWatchSRV.INIWatchTasks);
+      newINIWatchTask.TaskCD = WTCDiskSpace.MyTaskCD;
+      newINIWatchTask.TaskName = WTCDiskSpace.MyTaskName;
+      newINIWatchTask.ModuleType = INIWatchTask.ModuleTypeCode.DLL;
+      newINIWatchTask.WatchDLLType = INIWatchTask.WatchDLLTypeCode.UCSDiskSpaceWatch;
+      newINIWatchTask.IntervalSeconds = -1;
+      newINIWatchTask.UseReturnCodeCheck = true;
+      newINIWatchTask.NormalCodeList.Clear();
+      newINIWatchTask.NormalCodeList.Add(0);
+      newINIWatchTask.MaximumRuntimeSeconds = -1;
+      inINIWatchSRV.InstallTask(newINIWatchTask);
+      return newINIWatchTask;
     }
 
     /// <summary>

@@ -48,7 +48,7 @@ namespace lorrevia.com.UCS.Watch
             {
                 // The assignment is made under the named mutex for this task and owner. The getter
                 // takes no lock.
-                using (WaitMutex mutex2 = new WaitMutex(MutexString))
+                using (WaitMutex mutex = new WaitMutex(MutexString))
                 {
                     m_EndpointOwner = value;
                 }

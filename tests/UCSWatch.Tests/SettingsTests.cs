@@ -10,7 +10,7 @@ using Xunit;
 namespace UCSWatch.Tests
 {
     /// <summary>
-    /// Settings classes of the first commit. The INI folder is put back as it was after each test.
+    /// The INI settings classes. The INI folder is put back as it was after each test.
     /// </summary>
     public class SettingsTests : IDisposable
     {
@@ -346,12 +346,12 @@ namespace UCSWatch.Tests
             INIWatchSRV_EventLog.Reload();
 
             Func<string, string, int, INIReleasedEvent> released = (log, source, id) => new INIReleasedEvent(log, source, id);
-            INIWatchSRV_EventLog.SetReleasedEvnets("Application", new[] { released("Application", "SrcB", 5), released("Application", "srcA", 10), released("Application", "SrcA", 2) });
-            INIWatchSRV_EventLog.SetReleasedEvnets("System", new[] { released("System", "Disk", 7) });
+            INIWatchSRV_EventLog.SetReleasedEvents("Application", new[] { released("Application", "SrcB", 5), released("Application", "srcA", 10), released("Application", "SrcA", 2) });
+            INIWatchSRV_EventLog.SetReleasedEvents("System", new[] { released("System", "Disk", 7) });
 
             Assert.Equal(new[] { Row("Application", "SrcA", 2), Row("Application", "srcA", 10), Row("Application", "SrcB", 5), security, Row("System", "Disk", 7) },
                 INIWatchSRV_EventLog.ReleasedEvents);
-            Assert.Equal(new[] { 2, 10, 5 }, INIWatchSRV_EventLog.GetReleasedEvnets("APPLICATION").Select(item => item.EventID));
+            Assert.Equal(new[] { 2, 10, 5 }, INIWatchSRV_EventLog.GetReleasedEvents("APPLICATION").Select(item => item.EventID));
             INIWatchEventRaising raising = new INIWatchEventRaising(Raising("Application", "TFTFFFFTTT"));
             Assert.True(raising.CheckReleaseEvent("srca", 10));
             Assert.False(raising.CheckReleaseEvent("Disk", 7));
