@@ -250,7 +250,7 @@ namespace lorrevia.com.UCS.Watch
 				// "LogName","Source","MessageCD","MessageRegularExpression","MessageCaseIgnore","Enable"
 
 				// CSVの用意
-				CSV tCSV = new CSV(6);
+				CSV tCSV = new CSV(c_BSTRXItemMaxCount);
 				tCSV[c_LogName_Index] = m_LogName;
 				tCSV[c_Source_Index] = m_Source;
 				// -1 is written as "-1" here, not as empty, and the setter reads it back through

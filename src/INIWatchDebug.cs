@@ -56,8 +56,8 @@ namespace lorrevia.com.UCS.Watch
 		public string[] ValueStrings{ get; private set; }
 
 
-		private string c_FileName = "UCSWatchDebug.ini";
-		private string c_DebugEnable = "DebugEnable";
+		private const string c_FileName = "UCSWatchDebug.ini";
+		private const string c_DebugEnable = "DebugEnable";
 
 
 		/// <summary>

@@ -360,7 +360,7 @@ namespace lorrevia.com.UCS.Watch
             m_UseReturnCodeCheck = true;
             m_NormalCodeList = new List<int>();
             // By default only return code 0 counts as normal.
-            m_NormalCodeList.Add(0);
+            m_NormalCodeList.Add(ReturnCodeZero);
             m_MaximumRuntimeSeconds = 150;
         }
 

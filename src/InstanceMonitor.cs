@@ -36,8 +36,8 @@ namespace lorrevia.com.UCS.Watch {
         // The memory task reports fixed names for its two sub-tasks in place of the counter
         // instance name, which is empty for a single-instance category.
         if (this.m_TaskCD == WTCMemory.MyTaskCD) {
-          if (this.m_TaskSubCD == "PhysicalMemory") { return "PhysicalMemory"; }
-          if (this.m_TaskSubCD == "VirtualMemory") { return "VirtualMemory"; }
+          if (this.m_TaskSubCD == WTCMemory_Physical.c_PhysicalMemory) { return WTCMemory_Physical.c_PhysicalMemory; }
+          if (this.m_TaskSubCD == WTCMemory_Virtual.c_VirtualMemory) { return WTCMemory_Virtual.c_VirtualMemory; }
         }
         return this.m_InstanceName;
       }
@@ -392,7 +392,7 @@ namespace lorrevia.com.UCS.Watch {
     public override int WriteMonitorIntervalSeconds_Short { get { return INIMemoryWatch.WriteMonitorIntervalSeconds_Short; } }
     public override int WriteMonitorShortIntervalOutputNumber { get { return INIMemoryWatch.WriteMonitorShortIntervalOutputNumber; } }
     public override string GetInstanceName(MNTBase_WithStatus inMNTBase) {
-      return "PhysicalMemory";
+      return WTCMemory_Physical.c_PhysicalMemory;
     }
     public override void SetWatcherStatus(MNTBase_WithStatus inMNTBase) {
       MNTPhysicalMemory tmpMNTPhysicalMemory = (MNTPhysicalMemory)inMNTBase;
@@ -420,7 +420,7 @@ namespace lorrevia.com.UCS.Watch {
     public override int WriteMonitorIntervalSeconds_Short { get { return INIMemoryWatch.WriteMonitorIntervalSeconds_Short; } }
     public override int WriteMonitorShortIntervalOutputNumber { get { return INIMemoryWatch.WriteMonitorShortIntervalOutputNumber; } }
     public override string GetInstanceName(MNTBase_WithStatus inMNTBase) {
-      return "VirtualMemory";
+      return WTCMemory_Virtual.c_VirtualMemory;
     }
     public override void SetWatcherStatus(MNTBase_WithStatus inMNTBase) {
       MNTVirtualMemory tmpMNTVirtualMemory = (MNTVirtualMemory)inMNTBase;

@@ -280,7 +280,7 @@ namespace lorrevia.com.UCS.Watch
     public class WTCMemory_Physical : WTCBase_Monitor
     {
         internal const string c_PhysicalMemory = "PhysicalMemory";
-        private static string[] s_CounterNames = new string[] { "Available Bytes" };
+        private static string[] s_CounterNames = new string[] { c_AvailableBytes };
 
         private const string c_AvailableBytes = "Available Bytes";
         private const int c_CounterAvailableBytes_Index = 0;
@@ -334,7 +334,7 @@ namespace lorrevia.com.UCS.Watch
     public class WTCMemory_Virtual : WTCBase_Monitor
     {
         internal const string c_VirtualMemory = "VirtualMemory";
-        private static string[] s_CounterNames = new string[] { "Commit Limit", "Committed Bytes" };
+        private static string[] s_CounterNames = new string[] { c_CounterCommitLimit, c_CounterCommittedBytes };
 
         private const string c_CounterCommitLimit = "Commit Limit";
         private const string c_CounterCommittedBytes = "Committed Bytes";

@@ -19,7 +19,7 @@ namespace lorrevia.com.UCS.Watch
         private const int c_CounterCurrentBandwidth_Index = 0;
         private const int c_CounterBytesReceived_Index = 1;
         private const int c_CounterBytesSent_Index = 2;
-        private static string[] s_CounterNames = new string[] { "Current Bandwidth", "Bytes Received/sec", "Bytes Sent/sec" };
+        private static string[] s_CounterNames = new string[] { c_CounterCurrentBandwidth, c_CounterBytesReceived, c_CounterBytesSent };
 
         public static string MyTaskCD
         {

@@ -105,7 +105,7 @@ namespace lorrevia.com.UCS.Watch
 			// The list is cleared before adding 0, so 0 is the only return code treated as normal,
 			// whatever the new task object started with.
 			_INIWatchTask.NormalCodeList.Clear();
-			_INIWatchTask.NormalCodeList.Add(0);
+			_INIWatchTask.NormalCodeList.Add(INIWatchTask.ReturnCodeZero);
 			_INIWatchTask.MaximumRuntimeSeconds = 30;
 
 			// The task object is filled in here and then registered through the passed object; the

@@ -149,7 +149,7 @@ namespace lorrevia.com.UCS.Watch
 			_INIWatchTask.IntervalSeconds = 300;
 			_INIWatchTask.UseReturnCodeCheck = true;
 			_INIWatchTask.NormalCodeList.Clear();
-			_INIWatchTask.NormalCodeList.Add(0);
+			_INIWatchTask.NormalCodeList.Add(INIWatchTask.ReturnCodeZero);
 			_INIWatchTask.MaximumRuntimeSeconds = -1;
 
 			inINIWatchSRV.InstallTask(_INIWatchTask);
@@ -251,7 +251,7 @@ namespace lorrevia.com.UCS.Watch
 					this.m_BeforePingWatch = false;
 				}
 				
-				return 0;
+				return INIWatchTask.ReturnCodeZero;
 			}
 
 			// MaxNodeThreadCount is passed for both pool limits.
@@ -260,7 +260,7 @@ namespace lorrevia.com.UCS.Watch
 				_ThreadPool.Start();
 			}
 
-			return 0;
+			return INIWatchTask.ReturnCodeZero;
 		}
 
 		

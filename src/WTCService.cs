@@ -98,7 +98,7 @@ namespace lorrevia.com.UCS.Watch
 			_INIWatchTask.IntervalSeconds = 60;
 			_INIWatchTask.UseReturnCodeCheck = true;
 			_INIWatchTask.NormalCodeList.Clear();
-			_INIWatchTask.NormalCodeList.Add(0);
+			_INIWatchTask.NormalCodeList.Add(INIWatchTask.ReturnCodeZero);
 			_INIWatchTask.MaximumRuntimeSeconds = -1;
 
 			inINIWatchSRV.InstallTask(_INIWatchTask);

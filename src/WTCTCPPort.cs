@@ -101,7 +101,7 @@ namespace lorrevia.com.UCS.Watch
             newINIWatchTask.IntervalSeconds = 300;
             newINIWatchTask.UseReturnCodeCheck = true;
             newINIWatchTask.NormalCodeList.Clear();
-            newINIWatchTask.NormalCodeList.Add(0);
+            newINIWatchTask.NormalCodeList.Add(INIWatchTask.ReturnCodeZero);
             newINIWatchTask.MaximumRuntimeSeconds = -1;
             inINIWatchSRV.InstallTask(newINIWatchTask);
             return newINIWatchTask;
@@ -158,7 +158,7 @@ namespace lorrevia.com.UCS.Watch
                     LogWriterForWTC.WriteLogInformationMessage(1001);
                     m_BeforeTCPPortWatch = false;
                 }
-                return 0;
+                return INIWatchTask.ReturnCodeZero;
             }
 
             // Disposing the pool at the end of the using block is the point where this run ends.
@@ -167,7 +167,7 @@ namespace lorrevia.com.UCS.Watch
                 tThreadPool.Start();
             }
 
-            return 0;
+            return INIWatchTask.ReturnCodeZero;
         }
 
         /// <summary>

@@ -65,7 +65,7 @@ namespace lorrevia.com.UCS.Watch
       {
         if (StateOfStopDemand)
         {
-          return 0;
+          return INIWatchTask.ReturnCodeZero;
         }
 
         try
@@ -109,7 +109,7 @@ namespace lorrevia.com.UCS.Watch
         }
       }
 
-      return 0;
+      return INIWatchTask.ReturnCodeZero;
     }
 
     private void doRefreshInstanceObject()

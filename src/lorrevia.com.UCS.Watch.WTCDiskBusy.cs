@@ -88,7 +88,7 @@ namespace lorrevia.com.UCS.Watch
       newINIWatchTask.IntervalSeconds = -1;
       newINIWatchTask.UseReturnCodeCheck = true;
       newINIWatchTask.NormalCodeList.Clear();
-      newINIWatchTask.NormalCodeList.Add(0);
+      newINIWatchTask.NormalCodeList.Add(INIWatchTask.ReturnCodeZero);
       newINIWatchTask.MaximumRuntimeSeconds = -1;
       inINIWatchSRV.InstallTask(newINIWatchTask);
       return newINIWatchTask;
@@ -124,7 +124,7 @@ namespace lorrevia.com.UCS.Watch
     /// <param name="inNTServiceBase">実行NTServiceクラス</param>
     /// <param name="inOwnerCD">オーナー識別コード</param>
     public WTCDiskBusy(INIWatchSRV inINIWatchSRV, INIWatchTask inINIWatchTask, NTServiceBase inNTServiceBase, string inOwnerCD)
-      : base(inINIWatchSRV, inINIWatchTask, inNTServiceBase, "UCSDiskBusyWatch", inOwnerCD)
+      : base(inINIWatchSRV, inINIWatchTask, inNTServiceBase, c_MyTaskCD, inOwnerCD)
     { }
 
     /// <summary>

@@ -67,7 +67,7 @@ namespace lorrevia.com.UCS.Watch
       newINIWatchTask.IntervalSeconds = -1;
       newINIWatchTask.UseReturnCodeCheck = true;
       newINIWatchTask.NormalCodeList.Clear();
-      newINIWatchTask.NormalCodeList.Add(0);
+      newINIWatchTask.NormalCodeList.Add(INIWatchTask.ReturnCodeZero);
       newINIWatchTask.MaximumRuntimeSeconds = -1;
       inINIWatchSRV.InstallTask(newINIWatchTask);
       return newINIWatchTask;
@@ -104,7 +104,7 @@ namespace lorrevia.com.UCS.Watch
     /// <param name="inNTServiceBase">実行NTServiceクラス</param>
     /// <param name="inOwnerCD">オーナー識別コード</param>
     public WTCDiskSpace(INIWatchSRV inINIWatchSRV, INIWatchTask inINIWatchTask, NTServiceBase inNTServiceBase, string inOwnerCD)
-      : base(inINIWatchSRV, inINIWatchTask, inNTServiceBase, "UCSDiskSpaceWatch", inOwnerCD)
+      : base(inINIWatchSRV, inINIWatchTask, inNTServiceBase, c_MyTaskCD, inOwnerCD)
     { }
 
     /// <summary>
