@@ -7,10 +7,9 @@ namespace lorrevia.com.UCS.Watch
     public class INIPingWatch : INIEndpointBase
     {
         /// <summary>
-        /// new hides the base constant, and this value is what the constructor passes to the base
-        /// class.
+        /// This value is what the constructor passes to the base class.
         /// </summary>
-        public new const string c_FileName = "UCSPingWatch.ini";
+        public const string c_FileName = "UCSPingWatch.ini";
 
         private const string c_BufferSizeBytes = "BufferSizeBytes";
         private int m_BufferSizeBytes;

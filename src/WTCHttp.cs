@@ -50,8 +50,7 @@ namespace lorrevia.com.UCS.Watch
         {
             if (inUseHttp == true)
             {
-                INIWatchTask checkINIWatchTask = inINIWatchSRV.FoundINIWatchTask(c_MyTaskCD);
-                if (checkINIWatchTask == null)
+                if (inINIWatchSRV.FoundINIWatchTask(c_MyTaskCD) == null)
                 {
                     Install(inINIWatchSRV);
                     INIHttpWatch newINIHttpWatch = new INIHttpWatch();
@@ -87,8 +86,7 @@ namespace lorrevia.com.UCS.Watch
         }
         public static bool EnableHttpWatch(INIWatchSRV inINIWatchSRV)
         {
-            INIWatchTask checkINIWatchTask = inINIWatchSRV.FoundINIWatchTask(c_MyTaskCD);
-            if (checkINIWatchTask == null)
+            if (inINIWatchSRV.FoundINIWatchTask(c_MyTaskCD) == null)
             {
                 return false;
             }
@@ -252,7 +250,6 @@ namespace lorrevia.com.UCS.Watch
             // if nothing succeeds, both are reset to -1 after the loop.
             long maxRoundTripTime = Int64.MinValue;
             long minRoundTripTime = Int64.MaxValue;
-            int checkCount = 0;
             int successCount = 0;
             int failCount = 0;
             StringBuilder resultMessage = new StringBuilder();
@@ -279,7 +276,6 @@ namespace lorrevia.com.UCS.Watch
                     {
                         return;
                     }
-                    checkCount++;
                     UTCDateTime dateTime = UTCDateTime.NowDateTime;
                     HttpCheck httpCheck = doHttpCheck(inEndpointAddress);
                     // A stop demand received during a check returns without saving a record, so
@@ -301,7 +297,7 @@ namespace lorrevia.com.UCS.Watch
                     if (httpCheck.HttpStatus == System.Net.HttpStatusCode.OK)
                     {
                         successCount++;
-                        long workTime = (long)httpCheck.RoundTripTime;
+                        long workTime = httpCheck.RoundTripTime;
                         totalRoundTripTime += workTime;
                         if (maxRoundTripTime < workTime)
                         {

@@ -60,8 +60,7 @@ namespace lorrevia.com.UCS.Watch
         }
         public static bool EnableMemoryWatch(INIWatchSRV inINIWatchSRV)
         {
-            INIWatchTask checkINIWatchTask = inINIWatchSRV.FoundINIWatchTask(c_MyTaskCD);
-            if (checkINIWatchTask == null)
+            if (inINIWatchSRV.FoundINIWatchTask(c_MyTaskCD) == null)
             {
                 return false;
             }

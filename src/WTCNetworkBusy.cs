@@ -74,8 +74,7 @@ namespace lorrevia.com.UCS.Watch
         }
         public static bool EnableNetworkBusyWatch(INIWatchSRV inINIWatchSRV)
         {
-            INIWatchTask checkINIWatchTask = inINIWatchSRV.FoundINIWatchTask(c_MyTaskCD);
-            if (checkINIWatchTask == null)
+            if (inINIWatchSRV.FoundINIWatchTask(c_MyTaskCD) == null)
             {
                 return false;
             }
@@ -121,13 +120,13 @@ namespace lorrevia.com.UCS.Watch
         }
         protected override void Monitor_WriteInstance(InstanceMonitor inInstanceMonitor)
         {
-            // Bandwidth is cast to long; the per-second byte rates stay double.
+            // Bandwidth is cast to long; the per-second byte rates are passed as read.
             MNTNetwork mntNetwork = new MNTNetwork(
                 WatcherTypeCode.WatchTaskCommon, inInstanceMonitor.LastMonitorTime,
                 inInstanceMonitor.InstanceName,
                 (long)inInstanceMonitor.CounterMonitors[c_CounterCurrentBandwidth_Index].Value,
-                (double)inInstanceMonitor.CounterMonitors[c_CounterBytesReceived_Index].Value,
-                (double)inInstanceMonitor.CounterMonitors[c_CounterBytesSent_Index].Value,
+                inInstanceMonitor.CounterMonitors[c_CounterBytesReceived_Index].Value,
+                inInstanceMonitor.CounterMonitors[c_CounterBytesSent_Index].Value,
                 inInstanceMonitor.MonitorTime);
             mntNetwork.SaveUCSMonitorFile();
         }

@@ -420,7 +420,6 @@ namespace lorrevia.com.UCS.Watch
 			// sets both.
 			long _ResponceMaximum = long.MinValue;
 			long _ResponceMinimum = long.MaxValue;
-			int _Sum = 0;
 			int _Checked = 0;
 			int _FailureCount = 0;
 
@@ -462,7 +461,6 @@ namespace lorrevia.com.UCS.Watch
 						return;
 					}
 
-					_Sum++;
 
 					UTCDateTime _DateTime = UTCDateTime.NowDateTime;
 
@@ -473,12 +471,12 @@ namespace lorrevia.com.UCS.Watch
 
 						if (_ResponceMaximum < _PingCheck.RoundTripTime)
 						{
-							_ResponceMaximum = (long)_PingCheck.RoundTripTime;
+							_ResponceMaximum = _PingCheck.RoundTripTime;
 						}
 						
 						if (_ResponceMinimum > _PingCheck.RoundTripTime)
 						{
-							_ResponceMinimum = (long)_PingCheck.RoundTripTime;
+							_ResponceMinimum = _PingCheck.RoundTripTime;
 						}
 					}
 					else

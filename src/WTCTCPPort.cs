@@ -162,7 +162,7 @@ namespace lorrevia.com.UCS.Watch
             }
 
             // Disposing the pool at the end of the using block is the point where this run ends.
-            using (ThreadPool tThreadPool = new ThreadPool(this, tEndpointAddresses, new ActionWorker(ActionWorker), new ExceptionWorker(ExceptionWorker), m_INITCPPortWatch.MaxInstanceCountPerThread, m_INITCPPortWatch.MaxNodeThreadCount))
+            using (ThreadPool tThreadPool = new ThreadPool(this, tEndpointAddresses, ActionWorker, ExceptionWorker, m_INITCPPortWatch.MaxInstanceCountPerThread, m_INITCPPortWatch.MaxNodeThreadCount))
             {
                 tThreadPool.Start();
             }
@@ -282,7 +282,6 @@ namespace lorrevia.com.UCS.Watch
             long tMaximumRoundTripTime = long.MinValue;
             long tMinimumRoundTripTime = long.MaxValue;
 
-            int tCheckCountTotal = 0;
             int tOKCountTotal = 0;
             int tNGCountTotal = 0;
             StringBuilder tDetailMessage = new StringBuilder();
@@ -314,7 +313,6 @@ namespace lorrevia.com.UCS.Watch
                         return;
                     }
 
-                    tCheckCountTotal++;
                     UTCDateTime tCheckDateTime = UTCDateTime.NowDateTime;
 
                     if (tTCPPortCheck.Check())

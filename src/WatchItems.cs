@@ -63,7 +63,7 @@ namespace lorrevia.com.UCS.Watch
             get { return m_Checked; }
             set { m_Checked = value; }
         }
-        public bool m_BeforeErrorMessage;
+        private bool m_BeforeErrorMessage;
         public void ClearBeforeMessage()
         {
             m_BeforeErrorMessage = false;

@@ -140,7 +140,7 @@ namespace lorrevia.com.UCS.Watch
     public void WriteMessage3000(string inInstanceName, string inFunction)
     {
       // Messages 3000 and 3010 take the instance name and function name in that order.
-      this.LogWriterForWTC.WriteLogWarningMessage(m_UCSResource, 3000, new string[] { inInstanceName, inFunction });
+      this.LogWriterForWTC.WriteLogWarningMessage(m_UCSResource, 3000, inInstanceName, inFunction);
     }
 
     /// <summary>
@@ -150,7 +150,7 @@ namespace lorrevia.com.UCS.Watch
     /// <param name="inFunction">関数名</param>
     public void WriteMessage3010(string inInstanceName, string inFunction)
     {
-      this.LogWriterForWTC.WriteLogWarningMessage(m_UCSResource, 3010, new string[] { inInstanceName, inFunction });
+      this.LogWriterForWTC.WriteLogWarningMessage(m_UCSResource, 3010, inInstanceName, inFunction);
     }
   }
 }

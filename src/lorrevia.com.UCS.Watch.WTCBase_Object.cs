@@ -76,7 +76,7 @@ namespace lorrevia.com.UCS.Watch
             // エラーがなければ復帰メッセージ出力
             if (instanceObj.BeforeExceptionMessage || instanceObj.BeforeErrorMessage)
             {
-              this.LogWriterForWTC.WriteLogWarningMessage(m_UCSResource, 2010, new string[] { instanceObj.InstanceName });
+              this.LogWriterForWTC.WriteLogWarningMessage(m_UCSResource, 2010, instanceObj.InstanceName);
               instanceObj.ClearBeforeMessage();
             }
           }
@@ -85,7 +85,7 @@ namespace lorrevia.com.UCS.Watch
             // エラーメッセージ
             if (!instanceObj.BeforeErrorMessage)
             {
-              this.LogWriterForWTC.WriteLogWarningMessage(m_UCSResource, 2210, new string[] { instanceObj.InstanceName, errorMessage });
+              this.LogWriterForWTC.WriteLogWarningMessage(m_UCSResource, 2210, instanceObj.InstanceName, errorMessage);
               instanceObj.SetBeforeErrorMessage();
             }
           }
@@ -103,7 +103,7 @@ namespace lorrevia.com.UCS.Watch
           // エラーが発生した場合は、警告メッセージ出力
           if (!instanceObj.BeforeExceptionMessage)
           {
-            this.LogWriterForWTC.WriteLogWarningMessage(m_UCSResource, 2200, new string[] { instanceObj.InstanceName, UserException.GetExceptionMessage(e) });
+            this.LogWriterForWTC.WriteLogWarningMessage(m_UCSResource, 2200, instanceObj.InstanceName, UserException.GetExceptionMessage(e));
             instanceObj.SetBeforeExceptionMessage();
           }
         }
@@ -123,7 +123,7 @@ namespace lorrevia.com.UCS.Watch
         // Message 2021 marks recovery from a failed fetch and is written once after a 2020.
         if (m_Before2020Message)
         {
-          this.LogWriterForWTC.WriteLogWarningMessage(m_UCSResource, 2021, new string[] { });
+          this.LogWriterForWTC.WriteLogWarningMessage(m_UCSResource, 2021);
           m_Before2020Message = false;
         }
       }
@@ -137,7 +137,7 @@ namespace lorrevia.com.UCS.Watch
         // エラーが発生した場合は、警告メッセージ出力
         if (!m_Before2020Message)
         {
-          this.LogWriterForWTC.WriteLogWarningMessage(m_UCSResource, 2020, new string[] { UserException.GetExceptionMessage(e) });
+          this.LogWriterForWTC.WriteLogWarningMessage(m_UCSResource, 2020, UserException.GetExceptionMessage(e));
           m_Before2020Message = true;
         }
         return;
@@ -161,7 +161,7 @@ namespace lorrevia.com.UCS.Watch
         // the old object is kept with its message flags.
         if (!doContainsKey(instanceObj.InstanceName))
         {
-          this.LogWriterForWTC.WriteLogInformationMessage(m_UCSResource, 2000, new string[] { instanceObj.InstanceName });
+          this.LogWriterForWTC.WriteLogInformationMessage(m_UCSResource, 2000, instanceObj.InstanceName);
           instanceObj.Checked = true;
           m_InstanceObjectList.Add(instanceObj);
         }
@@ -177,7 +177,7 @@ namespace lorrevia.com.UCS.Watch
 
         if (!instanceObj.Checked)
         {
-          this.LogWriterForWTC.WriteLogInformationMessage(m_UCSResource, 2900, new string[] { instanceObj.InstanceName });
+          this.LogWriterForWTC.WriteLogInformationMessage(m_UCSResource, 2900, instanceObj.InstanceName);
           m_InstanceObjectList.Remove(instanceObj);
         }
       }

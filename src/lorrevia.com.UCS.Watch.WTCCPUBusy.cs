@@ -134,7 +134,7 @@ namespace lorrevia.com.UCS.Watch
 
         public override void Initialize()
         {
-            this.LogWriterForWTC.WriteLogInformationMessage(1000, new string[] { });
+            this.LogWriterForWTC.WriteLogInformationMessage(1000);
         }
 
         /// <summary>
@@ -142,7 +142,7 @@ namespace lorrevia.com.UCS.Watch
         /// </summary>
         public override void Finally()
         {
-            this.LogWriterForWTC.WriteLogInformationMessage(9000, new string[] { });
+            this.LogWriterForWTC.WriteLogInformationMessage(9000);
         }
 
         #region WTCBase_Monitor

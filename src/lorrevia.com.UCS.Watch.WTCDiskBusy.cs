@@ -133,7 +133,7 @@ namespace lorrevia.com.UCS.Watch
 
     public override void Initialize()
     {
-      this.LogWriterForWTC.WriteLogInformationMessage(1000, new string[] { });
+      this.LogWriterForWTC.WriteLogInformationMessage(1000);
     }
 
     /// <summary>
@@ -141,7 +141,7 @@ namespace lorrevia.com.UCS.Watch
     /// </summary>
     public override void Finally()
     {
-      this.LogWriterForWTC.WriteLogInformationMessage(9000, new string[] { });
+      this.LogWriterForWTC.WriteLogInformationMessage(9000);
     }
 
     #region WTCBase_Monitor
@@ -183,11 +183,11 @@ namespace lorrevia.com.UCS.Watch
       // gives busy 60.
       if (inInstanceMonitor.CounterMonitors[c_CounterDiskTime_Index].Value <= 100)
       {
-        busyValue = (float)inInstanceMonitor.CounterMonitors[c_CounterDiskTime_Index].Value;
+        busyValue = inInstanceMonitor.CounterMonitors[c_CounterDiskTime_Index].Value;
       }
       else
       {
-        busyValue = 100 - (float)inInstanceMonitor.CounterMonitors[c_CounterIdleTime_Index].Value;
+        busyValue = 100 - inInstanceMonitor.CounterMonitors[c_CounterIdleTime_Index].Value;
       }
 
       MNTDiskBusy monitor = new MNTDiskBusy(WatcherTypeCode.WatchTaskCommon, inInstanceMonitor.LastMonitorTime, inInstanceMonitor.InstanceName, busyValue, inInstanceMonitor.MonitorTime);

@@ -112,7 +112,7 @@ namespace lorrevia.com.UCS.Watch
     /// </summary>
     public override void Initialize()
     {
-      this.LogWriterForWTC.WriteLogInformationMessage(1000, new string[] { });
+      this.LogWriterForWTC.WriteLogInformationMessage(1000);
 
       // The list is created in Initialize, not in the constructor, so it is null until Initialize
       // runs.
@@ -124,7 +124,7 @@ namespace lorrevia.com.UCS.Watch
     /// </summary>
     public override void Finally()
     {
-      this.LogWriterForWTC.WriteLogInformationMessage(9000, new string[] { });
+      this.LogWriterForWTC.WriteLogInformationMessage(9000);
     }
 
     #region WTCBase_Object
