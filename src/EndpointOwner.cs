@@ -37,14 +37,14 @@ namespace lorrevia.com.UCS.Watch
             m_EndpointAddressList = new System.Collections.Generic.List<EndpointAddress>();
         }
 
-        public EndpointOwner(string inOwnerID, string inOwnerCD, string inNodeID, string ForDisplayEndpoint, string inForUseEndpoint, bool inUseHTTPUserAgent, UCSw.DNSRecoveryTypeCode inRecoveryType, BRGc.CheckMethod.CheckFQDNTypeCode inCheckFQDNType, UCSw.HttpAutoRedirectTypeCode inHttpAutoRedirectType, int inMaximumAutoRedirections, BRGc.CheckServerPort inCheckServerPort)
+        public EndpointOwner(string inOwnerID, string inOwnerCD, string inNodeID, string inForDisplayEndpoint, string inForUseEndpoint, bool inUseHTTPUserAgent, UCSw.DNSRecoveryTypeCode inRecoveryType, BRGc.CheckMethod.CheckFQDNTypeCode inCheckFQDNType, UCSw.HttpAutoRedirectTypeCode inHttpAutoRedirectType, int inMaximumAutoRedirections, BRGc.CheckServerPort inCheckServerPort)
         {
             m_OwnerID = inOwnerID;
             m_OwnerCD = inOwnerCD;
             m_EndpointAddressList = new System.Collections.Generic.List<EndpointAddress>();
             // The list must exist before AddAddress runs, so it is created first and this owner
             // starts with exactly one address.
-            AddAddress(inNodeID, ForDisplayEndpoint, inForUseEndpoint, inUseHTTPUserAgent, inRecoveryType, inCheckFQDNType, inHttpAutoRedirectType, inMaximumAutoRedirections, inCheckServerPort);
+            AddAddress(inNodeID, inForDisplayEndpoint, inForUseEndpoint, inUseHTTPUserAgent, inRecoveryType, inCheckFQDNType, inHttpAutoRedirectType, inMaximumAutoRedirections, inCheckServerPort);
         }
 
         public void AddAddress(string inNodeID, string inForDisplayEndpoint, string inForUseEndpoint, bool inUseHTTPUserAgent, UCSw.DNSRecoveryTypeCode inRecoveryType, BRGc.CheckMethod.CheckFQDNTypeCode inCheckFQDNType, UCSw.HttpAutoRedirectTypeCode inHttpAutoRedirectType, int inMaximumAutoRedirections, BRGc.CheckServerPort inCheckServerPort)
